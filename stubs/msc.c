@@ -1,6 +1,6 @@
 /* Stand-in for the iFlyTek MSC SDK (msc.dll), with the calls that Zimu makes: one dictation
    session at a time, an endpoint detector on the written audio, and recognition of the
-   session's audio with pocketsphinx (recognize.c). */
+   session's audio with pocketsphinx (recognize.c) once its last sample has been written. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -8,14 +8,15 @@
 char *stub_recognize(const short *pcm, size_t samples);
 
 enum { EP_LOOKING_FOR_SPEECH = 0, EP_IN_SPEECH = 1, EP_AFTER_SPEECH = 3 };
-enum { REC_SUCCESS = 0, REC_SPEECH_COMPLETE = 5 };
+enum { REC_SUCCESS = 0, REC_INCOMPLETE = 2, REC_SPEECH_COMPLETE = 5 };
+enum { SAMPLE_LAST = 4 };
 enum { MSP_ERROR_INVALID_HANDLE = 10108, LOUD_RMS = 500 };
 
 static struct {
     char id[32];
     char *audio, *text;
     size_t bytes;
-    int ep, tail_ms, quiet_ms, fetched;
+    int ep, tail_ms, quiet_ms, last, fetched;
 } session;
 static int sessions;
 
@@ -56,9 +57,13 @@ int QISRAudioWrite(const char *id, const void *data, unsigned length, int status
     unsigned i, samples = length / 2;
     if (!id || strcmp(id, session.id))
         return MSP_ERROR_INVALID_HANDLE;
-    session.audio = realloc(session.audio, session.bytes + length);
-    memcpy(session.audio + session.bytes, data, length);
-    session.bytes += length;
+    if (status == SAMPLE_LAST)
+        session.last = 1;
+    if (length) {
+        session.audio = realloc(session.audio, session.bytes + length);
+        memcpy(session.audio + session.bytes, data, length);
+        session.bytes += length;
+    }
     for (i = 0; i < samples; i++)
         sum += (double)pcm[i] * pcm[i];
     if (samples && sum / samples > (double)LOUD_RMS * LOUD_RMS) {
@@ -81,7 +86,9 @@ const char *QISRGetResult(const char *id, int *status, int wait, int *error)
         return NULL;
     }
     *error = 0;
-    *status = REC_SPEECH_COMPLETE;
+    *status = session.last ? REC_SPEECH_COMPLETE : REC_INCOMPLETE;
+    if (!session.last)
+        return NULL;
     if (session.fetched++)
         return NULL;
     session.text = stub_recognize((const short *)session.audio, session.bytes / 2);

@@ -75,11 +75,11 @@ int usc_stop_recognizer(long handle)
     return USC_ASR_OK;
 }
 
-/* Mono frees the string it marshals, so each call returns a fresh copy. */
-char *usc_get_result(long handle)
+/* The result stays the service's own until it is released. */
+const char *usc_get_result(long handle)
 {
     struct service *s = (struct service *)handle;
-    return strdup(s && s->text ? s->text : "");
+    return s && s->text ? s->text : "";
 }
 
 void usc_release_service(long handle)

@@ -67,7 +67,7 @@ namespace ZimuBLL
         private static extern int usc_feed_buffer(long handle, byte[] buffer, int length);
 
         [DllImport("libusc.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern string usc_get_result(long handle);
+        private static extern IntPtr usc_get_result(long handle);
 
         [DllImport("libusc.dll", CallingConvention = CallingConvention.Cdecl)]
         private static extern int usc_stop_recognizer(long handle);
@@ -112,6 +112,7 @@ namespace ZimuBLL
             nRet = usc_login_service(handle);
             if (nRet != Convert.ToInt32(StatusUsc.USC_ASR_OK))
             {
+                usc_release_service(handle);
                 return result;
             }
 
@@ -125,6 +126,7 @@ namespace ZimuBLL
 
             if (nRet != Convert.ToInt32(StatusUsc.USC_ASR_OK))
             {
+                usc_release_service(handle);
                 return result;
             }
 
@@ -137,7 +139,8 @@ namespace ZimuBLL
 
                 if (nRet == 0)
                 {
-                    result = usc_get_result(handle);
+                    // The result buffer stays the library's and is freed by usc_release_service.
+                    result = Marshal.PtrToStringAnsi(usc_get_result(handle));
                 }
                 // Encodes the result with the default code page and decodes those bytes as UTF-8,
                 // so the returned text depends on the machine's ANSI code page.

@@ -240,6 +240,7 @@ namespace ZimuBLL
                 int bits = 16;
                 int channels = 1;
                 WaveFormat waveFormat = new WaveFormat(rate, bits, channels);
+                if (wavein != null) { wavein.Dispose(); }
                 wavein = new WaveIn();
                 wavein.DeviceNumber = deviceNumber;
                 wavein.WaveFormat = waveFormat;
@@ -424,14 +425,19 @@ namespace ZimuBLL
 
         private void OnIFlyDataRecognize()
         {
-            // Runs only after the endpoint detector reports end of speech or timeout. rsl_getting
-            // stops the capture side from writing while results are collected.
+            // Runs only after the endpoint detector reports end of speech, timeout, an error or
+            // maximum speech. rsl_getting stops the capture side from writing while results are
+            // collected.
             if (Ep_status == EpStatus.ISR_EP_AFTER_SPEECH
-                || Ep_status == EpStatus.ISR_EP_TIMEOUT)//如果说话已结束
+                || Ep_status == EpStatus.ISR_EP_TIMEOUT
+                || Ep_status == EpStatus.ISR_EP_ERROR
+                || Ep_status == EpStatus.ISR_EP_MAX_SPEECH)//如果说话已结束
             {
                 Console.WriteLine(Encrypt.TEXT("【【") + Ep_status + Encrypt.TEXT("】】"));
                 rsl_getting = true;
                 int ret = -1;
+                // The last write, with no audio, tells the recognizer that the segment is complete.
+                QISRAudioWrite(sess_id, IntPtr.Zero, 0, AudioStatus.ISR_AUDIO_SAMPLE_LAST, ref Ep_status, ref Rec_status);
                 int interval = 0;//时间间隔
                 String _value = "";
                 // Polls until recognition completes. Each empty reply waits about 300 ms, and more
@@ -546,13 +552,13 @@ namespace ZimuBLL
             {
                 Console.WriteLine("high e.BytesRecorded:{0} volume:{1}", e.BytesRecorded, volume);
                 isVoicing = true;
-                baiduByteList.AddRange(e.Buffer);
+                lock (baiduByteList) { baiduByteList.AddRange(e.Buffer); }
                 highVolumeReceiveTime = DateTimeBLL.CurrentMillisStamp();
             }
             else if (isVoicing)
             {
                 Console.WriteLine("low e.BytesRecorded:{0} volume:{1}", e.BytesRecorded, volume);
-                baiduByteList.AddRange(e.Buffer);
+                lock (baiduByteList) { baiduByteList.AddRange(e.Buffer); }
                 lowVolumeReceiveTime = DateTimeBLL.CurrentMillisStamp();
             }
         }
@@ -574,11 +580,15 @@ namespace ZimuBLL
 
             voiceCheck.UseTimes += 1;
 
-            byte[] buffer = baiduByteList.ToArray();
-            Console.WriteLine("buffer.Length:{0}", buffer.Length);
-            // The list is cleared before the network call, so audio arriving during recognition
-            // starts the next segment.
-            baiduByteList.Clear();
+            byte[] buffer;
+            lock (baiduByteList)
+            {
+                buffer = baiduByteList.ToArray();
+                Console.WriteLine("buffer.Length:{0}", buffer.Length);
+                // The list is cleared before the network call, so audio arriving during recognition
+                // starts the next segment.
+                baiduByteList.Clear();
+            }
             string result = baiduASR.AsrData(buffer);
             if (string.IsNullOrEmpty(result))
             {
@@ -604,7 +614,7 @@ namespace ZimuBLL
         /// </summary>
         private void OnUscDataReceive(WaveInEventArgs e)
         {
-            uscByteList.AddRange(e.Buffer);
+            lock (uscByteList) { uscByteList.AddRange(e.Buffer); }
             uscDataReceiveTime = DateTimeBLL.CurrentMillisStamp();
         }
 
@@ -622,8 +632,12 @@ namespace ZimuBLL
 
             voiceCheck.UseTimes += 1;
 
-            byte[] buffer = uscByteList.ToArray();
-            uscByteList.Clear();
+            byte[] buffer;
+            lock (uscByteList)
+            {
+                buffer = uscByteList.ToArray();
+                uscByteList.Clear();
+            }
             string result = uscASR.AsrData(buffer);
             if (string.IsNullOrEmpty(result))
             {

@@ -139,7 +139,7 @@ namespace ZimuBLL
         public bool voice_flag = false;//开始语音识别标识
         bool getresult_timeout = false;//获取结果超时
         private bool rsl_getting = false;//正在获取结果
-        Thread satecheck;
+        Thread statecheck;
         string sess_id, sess_param;
         private uint bytelength;
         private bool isstart;
@@ -256,9 +256,9 @@ namespace ZimuBLL
                 // checked, so sess_id may keep its previous value.
                 reset();
                 voice_flag = true;
-                satecheck = new Thread(StateCheck);
-                satecheck.IsBackground = true;
-                satecheck.Start();
+                statecheck = new Thread(StateCheck);
+                statecheck.IsBackground = true;
+                statecheck.Start();
                 state = 1;//正在说话
             }
             catch (Exception ex)
@@ -646,15 +646,15 @@ namespace ZimuBLL
             // '?' characters become spaces, and a specific trailing three-byte UTF-8 sequence is
             // cut off before reporting.
             result = result.Replace('?', ' ').Trim();
-            byte[] btnames = UTF8Encoding.UTF8.GetBytes(result);
-            if (btnames.Length >= 3)
+            byte[] resultBytes = UTF8Encoding.UTF8.GetBytes(result);
+            if (resultBytes.Length >= 3)
             {
-                int btLength = btnames.Length;
-                if (btnames[btLength - 3] == 239
-                    && btnames[btLength - 2] == 191
-                    && btnames[btLength - 1] == 189)
+                int btLength = resultBytes.Length;
+                if (resultBytes[btLength - 3] == 239
+                    && resultBytes[btLength - 2] == 191
+                    && resultBytes[btLength - 1] == 189)
                 {
-                    result = UTF8Encoding.UTF8.GetString(btnames, 0, btLength - 3);
+                    result = UTF8Encoding.UTF8.GetString(resultBytes, 0, btLength - 3);
                 }
             }
             Console.WriteLine("Usc Asr Result:{0} Length:{1}", result, result.Length);

@@ -247,7 +247,7 @@ namespace ZimuBLL
                 wavein.BufferMilliseconds = 50;
                 wavein.DataAvailable += OnDataAvailable;
                 // Bytes per capture buffer: 16000 samples/s * 2 bytes * 0.05 s = 1600.
-                bytelength = (uint)(rate * (bits / 8) * ((float)wavein.BufferMilliseconds / 1000f));
+                bytelength = (uint)(rate * (bits / 8) * (wavein.BufferMilliseconds / 1000f));
                 if (!vol_start())
                 {
                     return;
@@ -491,11 +491,10 @@ namespace ZimuBLL
                     {
                         try
                         {
-                            string key = _value;
                             // Posts the text for English-to-Chinese translation and keeps the
                             // textarea content if both tags are found. Any failure leaves the
                             // recognized text unchanged.
-                            string data = Common.HttpPost("http://www.dreye.com.cn/trans/", string.Format("t_value={0}&from=en&to=zh-CHS&sbt=翻译&t_r=%EF%BB%BF测试", key));
+                            string data = Common.HttpPost("http://www.dreye.com.cn/trans/", string.Format("t_value={0}&from=en&to=zh-CHS&sbt=翻译&t_r=%EF%BB%BF测试", _value));
                             if (data.IndexOf("<textarea name=\"t_r\" id=\"t_r_id\" class=\"transtext\">") > 0)
                             {
                                 data = data.Substring(data.IndexOf("<textarea name=\"t_r\" id=\"t_r_id\" class=\"transtext\">") + "<textarea name=\"t_r\" id=\"t_r_id\" class=\"transtext\">".Length);
